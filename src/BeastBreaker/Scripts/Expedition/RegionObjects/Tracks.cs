@@ -1,0 +1,8 @@
+using BeastBreaker.Expedition;
+
+namespace BeastBreaker.RegionObjects
+{
+    public class Tracks : RegionObject
+    {
+    }
+}
