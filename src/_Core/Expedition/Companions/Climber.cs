@@ -14,7 +14,7 @@ namespace BeastBreaker.Companions
             RegionCell tappedCell = region.GetCell(coords);
             if (tappedCell.regionObject != null && tappedCell.regionObject.blocksPath)
             {
-                List<RegionCell> visibleCells = Tower.GetVisibleCells(region, coords);
+                List<RegionCell> visibleCells = Tower.GetVisibleCells(region, coords, true);
                 foreach (var cell in visibleCells) cell.SetVisible(true);
 
                 Deselect(true);
@@ -27,7 +27,7 @@ namespace BeastBreaker.Companions
 
         public override void OnAvatarLeaveCell(Region region)
         {
-            List<RegionCell> visibleCells = Tower.GetVisibleCells(region, coords);
+            List<RegionCell> visibleCells = Tower.GetVisibleCells(region, coords, true);
             foreach (var cell in visibleCells) cell.SetVisible(false);
         }
     }

@@ -15,7 +15,7 @@ namespace BeastBreaker.Companions
                 UnityEngine.Debug.LogError("Mail Carrier logic needs to be reimplemented");
                 choice.AddOption("Cancel", () =>
                 {
-                    Deselect();
+                    Deselect(false);
                     return Promise.Resolved();
                 }, true);
                 return RegionViewController.I.choice.ResolveChoice(choice);

@@ -16,7 +16,7 @@ namespace BeastBreaker.Companions
                 if (tappedCell.regionObject is Crystal)
                 {
                     Crystal crystal = tappedCell.regionObject as Crystal;
-                    region.stats.beastBuffs[crystal.crystalIndex].type = RegionStats.BeastBuffType.None;
+                    region.stats.beastBuffs[crystal.crystalIndex].type = RegionStats.BeastBuffType.Destroyed;
                     region.stats.beastBuffs[crystal.crystalIndex].wasDiscovered = true;
                     region.stats.onUpdateBuffs?.Invoke();
                     region.DestroyObject(tappedCell.regionObject);

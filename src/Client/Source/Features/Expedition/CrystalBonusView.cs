@@ -52,6 +52,21 @@ namespace BeastBreaker.Expedition {
 						case RegionStats.BeastBuffType.Level:
 							name = "Increased Level";
 							break;
+						case RegionStats.BeastBuffType.AttackBoost:
+							name = "Increased Attack";
+							break;
+						case RegionStats.BeastBuffType.HealthBoost:
+							name = "Increased Health";
+							break;
+						case RegionStats.BeastBuffType.ArmorBreak:
+							name = "Armor Break";
+							break;
+						case RegionStats.BeastBuffType.Weaken:
+							name = "Weaken";
+							break;
+						case RegionStats.BeastBuffType.EnergyDrain:
+							name = "Energy Drain";
+							break;
 					}
 				}
 

@@ -1,0 +1,9 @@
+namespace BeastBreaker.Expedition
+{
+    public enum TrackingStatId
+    {
+        CompanionsUsed,
+        BeastTraitsDiscovered,
+        ResourcesCollected
+    }
+}
