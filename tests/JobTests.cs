@@ -203,4 +203,58 @@ public class JobTests
         game.Do("click Return Home");
         Assert.Contains("== Scene HomeBase\nExpeditionData: beast Gorehorn, level 1", game.Screen());
     }
+
+    [Fact]
+    public void DebugToolsSetMaterialsRevealTheMapAndSwitchOrReactivateCompanions()
+    {
+        ExpeditionGame game = Start();
+        game.Do("key BackQuote");
+        Assert.Contains("DebugTools: [Set Materials] | [Reveal Map] | [Switch Companion] | [Reactivate Companion]", game.Screen());
+        game.Do("click Set Materials");
+        game.Do("type 7");
+        game.Do("click OK");
+        Assert.Contains("Materials: 7", game.Screen());
+        game.Do("click Reveal Map");
+        Assert.All(region.allCells, c => Assert.True(c.isVisible));
+
+        game.Do("click Switch Companion");
+        game.Do("click Scout");
+        game.Do("click Miner");
+        Assert.Contains("Companions: [Miner] | [Researcher] |", game.Screen());
+
+        game.Do("click Forager");
+        game.Tap(Next());
+        Assert.Contains("[-Forager-]", game.Screen());
+        game.Do("click Reactivate Companion");
+        game.Do("click Forager");
+        Assert.Contains("[Forager]", game.Screen());
+        game.Do("key BackQuote");
+        Assert.DoesNotContain("DebugTools:", game.Screen());
+    }
+
+    [Fact]
+    public void TrackingStatsGoWithTheFight()
+    {
+        ExpeditionGame game = Start();
+        Put<Material>(Next());
+        game.Do("click Forager");
+        game.Tap(Next());
+        Move(rvc.beast, Next());
+        game.Tap(Next());
+        game.Do("click Fight");
+        Assert.Contains("started the fight; Companions Used 1, Beast Traits Discovered 1, Resources Collected 3", game.Screen());
+    }
+
+    [Fact]
+    public void TheScreenTakesTheHighestResolutionAndCellsGetRandomGround()
+    {
+        Start();
+        Assert.Equal((1920, 1080, true, 0), (UnityEngine.Screen.width, UnityEngine.Screen.height, UnityEngine.Screen.fullScreen, QualitySettings.vSyncCount));
+        SpriteRenderer[] grounds = Object.FindObjectsOfType<RandomSprite>().Select(r => r.GetComponent<SpriteRenderer>()).ToArray();
+        Assert.Equal(region.allCells.Count, grounds.Length);
+        Assert.Contains(grounds, g => g.sprite == null);
+        Assert.Contains(grounds, g => g.flipX);
+        Assert.Contains(grounds, g => !g.flipX);
+        Assert.Equal(3, grounds.Select(g => g.sprite).Where(s => s != null).Distinct().Count());
+    }
 }

@@ -29,7 +29,7 @@ static class Play
     public static T Put<T>(Vector3 c) where T : RegionObject
     {
         Clear(c);
-        region.SpawnObject(rvc.generator.objects.Select(o => o.objectPrefab).OfType<T>().First(), c);
+        region.SpawnObject(rvc.generator.objects.Select(o => o.objectPrefab).Append(rvc.beast.tracksPrefab).OfType<T>().First(), c);
         return (T)Cell(c).regionObject;
     }
 
@@ -50,6 +50,9 @@ static class Play
         foreach (RegionObject crystal in region.GetAllObjectsOfType<Crystal>())
             region.DestroyObject(crystal);
     }
+
+    /// <summary>The avatar's i-th neighbour in the region.</summary>
+    public static Vector3 Next(int i = 0) => Cell(avatar).neighbors[i].coords;
 
     /// <summary>The avatar's neighbour in that direction (the settlement's neighbours start empty).</summary>
     public static Vector3 Near(int direction, int steps = 1) => avatar + Region.neighborDirs[direction] * steps;

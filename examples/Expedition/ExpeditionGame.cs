@@ -77,9 +77,10 @@ namespace Expedition
             return rvc.regionCamera.WorldToScreenPoint(view.transform.position);
         }
 
+        /// <summary>The topmost button with that label: the UI draws later objects over earlier ones.</summary>
         static Button FindButton(string label)
         {
-            return UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.interactable && !Hidden(b, true) && b.GetComponent<TMP_Text>()?.text == label)
+            return UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(b => b.interactable && !Hidden(b, true) && b.GetComponent<TMP_Text>()?.text == label)
                 ?? throw new ArgumentException($"No button \"{label}\" can be clicked");
         }
 
