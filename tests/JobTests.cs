@@ -195,7 +195,6 @@ public class JobTests
     public void TheBeastReachingTheSettlementEndsTheGame()
     {
         ExpeditionGame game = Start();
-        Vector3 settlement = avatar;
         NoCrystals();
         Move(rvc.beast, Near(4));
         game.Tap(Near(1));

@@ -119,13 +119,13 @@ public class RuleTests
     }
 
     [Fact]
-    public void ResourcesStayWithinZeroAndMaxAndCountOnlyGains()
+    public async Task ResourcesStayWithinZeroAndMaxAndCountOnlyGains()
     {
         Resource resource = new Resource(5, 10);
         int gained = 0;
         resource.onGain += record => gained += record.changeAmount;
-        Assert.True(resource.Gain(7).Result);
-        Assert.False(resource.Gain(1).Result);
+        Assert.True(await resource.Gain(7));
+        Assert.False(await resource.Gain(1));
         Assert.Equal((10, 5, 1f), (resource.amount, gained, resource.percent));
         resource.Lose(20);
         Assert.Equal(0, resource.amount);
