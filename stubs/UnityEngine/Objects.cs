@@ -160,18 +160,20 @@ namespace UnityEngine
             PlayerLoop.Refresh(gameObject);
         }
 
+        /// <summary>The list that holds this transform: its parent's children, or the scene's roots.</summary>
+        internal List<Transform> siblings => parent is null ? PlayerLoop.roots : parent.children;
+
         public void SetAsLastSibling()
         {
-            List<Transform> siblings = parent is null ? PlayerLoop.roots : parent.children;
             siblings.Remove(this);
             siblings.Add(this);
         }
 
         internal void Attach(Transform newParent)
         {
-            (parent is null ? PlayerLoop.roots : parent.children).Remove(this);
+            siblings.Remove(this);
             parent = newParent;
-            (parent is null ? PlayerLoop.roots : parent.children).Add(this);
+            siblings.Add(this);
         }
     }
 

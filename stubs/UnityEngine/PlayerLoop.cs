@@ -96,8 +96,7 @@ namespace UnityEngine
             {
                 foreach (Transform child in go.transform.children.ToList()) Destroy(child.gameObject);
                 foreach (Component c in go.components.ToList()) Destroy(c);
-                go.transform.Attach(null);
-                roots.Remove(go.transform);
+                go.transform.siblings.Remove(go.transform);
             }
             else if (obj is Component c)
             {
