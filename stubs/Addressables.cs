@@ -38,9 +38,6 @@ namespace UnityEngine.AddressableAssets
 
         public bool RuntimeKeyIsValid() => Addressables.Find(address) is GameObject;
 
-        public AsyncOperationHandle<GameObject> LoadAssetAsync() =>
-            new AsyncOperationHandle<GameObject>(Task.FromResult((GameObject)Addressables.Find(address)));
-
         public AsyncOperationHandle<GameObject> InstantiateAsync() =>
             new AsyncOperationHandle<GameObject>(Task.FromResult(Object.Instantiate((GameObject)Addressables.Find(address))));
     }

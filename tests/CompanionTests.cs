@@ -31,6 +31,10 @@ public class CompanionTests
     {
         ExpeditionGame game = Start();
         game.Do("click Scout");
+        game.Do("click Cancel");
+        game.Tap(Next());
+        Assert.All(region.GetCellsInRange(Vector3.zero, 1), c => Assert.False(c.wasVisible));
+        game.Do("click Scout");
         Assert.Contains("Companions: Scout | Tap a cell: it and its neighbours show until you move. | [Cancel]", game.Screen());
         Vector3 far = region.allCells.First(c => region.GetDistance(c.coords, avatar) == 4 && c.regionObject == null).coords;
         game.Tap(far);

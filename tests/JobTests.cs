@@ -217,9 +217,17 @@ public class JobTests
         Assert.All(region.allCells, c => Assert.True(c.isVisible));
 
         game.Do("click Switch Companion");
-        game.Do("click Scout");
-        game.Do("click Miner");
-        Assert.Contains("Companions: [Miner] | [Researcher] |", game.Screen());
+        game.Do("click Mail Carrier");
+        game.Do("click Perfumer");
+        Assert.EndsWith("[Miner] | [Perfumer]", game.Screen().Split('\n').First(l => l.StartsWith("Companions:")));
+        game.Do("click Perfumer");
+        System.IO.TextWriter stdout = System.Console.Out, log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        game.Tap(avatar);
+        System.Console.SetOut(stdout);
+        Assert.DoesNotContain("[Error]", log.ToString());
+        game.Do("click Cancel");
+        Assert.Contains("[Miner] | [Perfumer]", game.Screen());
 
         game.Do("click Forager");
         game.Tap(Next());

@@ -49,6 +49,8 @@ namespace BeastBreaker.Expedition
 		void OnDeselectActiveCompanion()
 		{
 			selectedCompanion.onDeselect -= OnDeselectActiveCompanion;
+			if (!selectedCompanion.wasUsed)
+				activeCompanions.Remove(selectedCompanion);
 			view.ShowCompanions(companions);
 		}
 

@@ -30,7 +30,7 @@ namespace BeastBreaker.DebugTools.Tools
             viewController.ShowChoicePopup(choices).Then(
                 async newChoice =>
                 {
-                    GameObject companion = await companions[newChoice].trackingPrefab.LoadAssetAsync().Task;
+                    GameObject companion = await companions[newChoice].trackingPrefab.InstantiateAsync().Task;
                     VoSingleton<Expedition.RegionViewController>.I.chosenCompanions[choice] = companion.GetComponent<Expedition.Companion>();
                     VoSingleton<Expedition.RegionViewController>.I.companions.SetCompanions(VoSingleton<Expedition.RegionViewController>.I.chosenCompanions);
                 }
