@@ -17,10 +17,10 @@ namespace UnityEngine
         static readonly List<(float due, TaskCompletionSource<bool> done, Object owner)> timers = new List<(float, TaskCompletionSource<bool>, Object)>();
         static readonly FrameContext context = new FrameContext();
 
-        /// <summary>Nothing waits on game time or on the frame thread.</summary>
         /// <summary>The labels of the OnGUI buttons of the last frame.</summary>
         public static IReadOnlyList<string> guiButtons => GUI.drawn;
 
+        /// <summary>Nothing waits on game time or on the frame thread.</summary>
         public static bool idle => timers.Count == 0 && context.queue.Count == 0;
 
         /// <summary>Runs one frame of 0.1 seconds: this frame's key, pointer press and OnGUI button, then the
