@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using BeastBreaker;
+using BeastBreaker.Beasts;
 using BeastBreaker.Data;
 using BeastBreaker.Expedition;
 using BeastBreaker.RegionObjects;
@@ -26,9 +27,9 @@ public class JobTests
         Assert.All(region.GetCellsInRange(avatar, 1), c => Assert.True(c.isVisible));
         Assert.Equal(7, region.allCells.Count(c => c.isVisible));
         Assert.Equal(1, region.GetObjectCount<Beast>());
-        Assert.InRange(crystals, 3, 4);
-        Assert.InRange(region.GetObjectCount<Material>(), 6, 9);
-        Assert.InRange(region.GetObjectCount<Obstacle>(), 8, 11);
+        Assert.InRange(crystals, 3, 5);
+        Assert.InRange(region.GetObjectCount<Material>(), 6, 10);
+        Assert.InRange(region.GetObjectCount<Obstacle>(), 8, 12);
 
         Region first = region;
         rvc.OnReceivedData(new SceneData(new ExpeditionData { beast = new BeastData(rvc.beastIdentity, 3) }));
@@ -43,7 +44,10 @@ public class JobTests
         ExpeditionGame game = Start();
         int d = LongLine(2);
         Vector3 from = avatar, to = Near(d), beastFrom = rvc.beast.coords;
+        int left = 0;
+        rvc.onAvatarLeaveCell += () => left++;
         game.Tap(to);
+        Assert.Equal(1, left);
         Assert.Equal(2, region.stats.turns.amount);
         Assert.Equal(to, avatar);
         Assert.All(region.GetCellsInRange(to, 1), c => Assert.True(c.isVisible));
@@ -189,6 +193,9 @@ public class JobTests
         Assert.Matches("Stamp: Learned (Element|Strength|Weakness)!", screen);
         Assert.Contains("Beast: Gorehorn | Strength 12 | Defense 8 | Level 1 | Rampage 1 | ", screen);
         Assert.Equal(2, Regex.Matches(screen, "(Element|Trait .): \\?\\?\\?").Count);
+
+        rvc.beastStatsView.SetBeastStats("Gorehorn", new BeastStats(rvc.beastIdentity, 1), "Fire");
+        Assert.Contains("Element: ??? | Trait 1: ??? | Trait 2: ???", game.Screen());
     }
 
     [Fact]
@@ -243,6 +250,7 @@ public class JobTests
     public void TrackingStatsGoWithTheFight()
     {
         ExpeditionGame game = Start();
+        foreach (RegionCell c in Cell(Next()).neighbors.Where(c => c.coords != avatar)) Clear(c.coords);
         Put<Material>(Next());
         game.Do("click Forager");
         game.Tap(Next());

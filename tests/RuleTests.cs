@@ -43,6 +43,11 @@ public class RuleTests
         foreach (RegionCell wall in to.neighbors)
             wall.SetObject(New<Obstacle>(true));
         Assert.Null(r.GetPath(from, to));
+
+        r = new Region(2);
+        r.GetCell(new Vector3(1, 0, -1)).SetObject(New<Obstacle>(true));
+        r.GetCell(new Vector3(2, -1, -1)).SetObject(New<Obstacle>(true));
+        Assert.Equal(6, r.GetPath(r.GetCell(new Vector3(0, -2, 2)), r.GetCell(new Vector3(2, 0, -2))).Count);
     }
 
     [Fact]
@@ -57,14 +62,16 @@ public class RuleTests
             new RegionGenerator.GenerateObject { objectPrefab = prefabs.OfType<Settlement>().First() },
             new RegionGenerator.GenerateObject { objectPrefab = prefabs.OfType<Obstacle>().First(), minCount = 7, maxCount = 8 },
         };
+        HashSet<int> counts = new HashSet<int>();
         for (int seed = 0; seed < 20; seed++)
         {
             UnityEngine.Random.InitState(seed);
             Region r = generator.Generate();
             RegionCell settlement = r.GetCell(r.GetClosestObject(Vector3.zero, typeof(Settlement)).coords);
-            Assert.Equal(7, r.GetObjectCount<Obstacle>());
+            counts.Add(r.GetObjectCount<Obstacle>());
             Assert.All(r.allCells.Where(c => c != settlement && c.regionObject == null), c => Assert.NotNull(r.GetPath(settlement, c)));
         }
+        Assert.Equal(new HashSet<int> { 7, 8 }, counts);
     }
 
     [Fact]
@@ -89,6 +96,9 @@ public class RuleTests
         RegionCellView view = UnityEngine.Object.FindObjectsOfType<RegionCellView>().First(v => v.cell.coords == far);
         Assert.True(view.unexplored.activeSelf);
         Assert.False(material.gameObject.activeSelf);
+        Cell(far).SetVisible(false);
+        Assert.True(view.unexplored.activeSelf);
+        Assert.Null(Cell(far).lastVisibleObj);
 
         Cell(far).SetVisible(true);
         Assert.False(view.unexplored.activeSelf || view.fogOfWar.activeSelf);

@@ -21,7 +21,7 @@ namespace Vo
             GameObject stamp = new GameObject("Stamp");
             stamp.transform.SetParent(transform, false);
             stamp.transform.localPosition = worldPos - transform.position;
-            TMP_Text label = stamp.AddComponent<TMP_Text>();
+            TMP_Text label = stamp.AddComponent<TextMeshPro>();
             label.text = text;
             label.color = color;
             stamps.Add((stamp, Time.time + stampInfo.duration));

@@ -36,11 +36,17 @@ namespace UnityEngine.UI
 
 namespace TMPro
 {
-    public class TMP_Text : MonoBehaviour
+    public abstract class TMP_Text : MonoBehaviour
     {
         public string text = "";
         public Color color = Color.white;
     }
+
+    /// <summary>Text in the world.</summary>
+    public class TextMeshPro : TMP_Text { }
+
+    /// <summary>Text on a UI canvas.</summary>
+    public class TextMeshProUGUI : TMP_Text { }
 
     public class TMP_InputField : MonoBehaviour
     {

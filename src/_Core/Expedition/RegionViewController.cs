@@ -197,8 +197,6 @@ namespace BeastBreaker.Expedition
                 reactionTree.Add(() => PromiseHelpers.Invoke(onAvatarLeaveCell), "GotoCoords: Trigger OnAvatarLeaveCell");
                 reactionTree.Add(() =>
                 {
-                    onAvatarLeaveCell?.Invoke();
-
                     foreach (var cell in region.GetCellsInRange(avatarCoords, 1)) cell.SetVisible(false);
                     RegionObject? leftObj = region.GetCell(avatarCoords).regionObject;
                     if (leftObj != null) return leftObj.OnAvatarExit(region);

@@ -58,9 +58,9 @@ namespace BeastBreaker.Beasts
             elementField.text = "Element: " + (elementRevealed ? element : Unknown);
             for (int i = 0; i < modifierFields.Length; i++)
             {
-                BeastModifier modifier = stats.modifiers[i];
-                string kind = modifier.type == BeastModifier.Type.Buff ? "Strength" : "Weakness";
-                modifierFields[i].text = $"Trait {i + 1}: " + (revealedModifiers.Contains(i) ? $"{kind} ({modifier.conditionType})" : Unknown);
+                BeastModifier modifier = i < stats.modifiers.Count ? stats.modifiers[i] : null;
+                string kind = modifier?.type == BeastModifier.Type.Buff ? "Strength" : "Weakness";
+                modifierFields[i].text = $"Trait {i + 1}: " + (modifier != null && revealedModifiers.Contains(i) ? $"{kind} ({modifier.conditionType})" : Unknown);
             }
         }
     }

@@ -203,10 +203,10 @@ namespace BeastBreaker.Expedition
 					if (visited.Contains(neighbor))
 						continue;
 					
-					float cost2 = costSoFar[current] - 1;
+					float cost2 = costSoFar[current] + 1;
 					if (!toVisit.Contains(neighbor))
 						toVisit.Add(neighbor);
-					else if (cost2 < costSoFar[neighbor])
+					else if (cost2 >= costSoFar[neighbor])
 						continue;
 
 					cameFrom[neighbor] = current;
@@ -234,7 +234,7 @@ namespace BeastBreaker.Expedition
 
 		float GetHeuristicEstimate(RegionCell a, RegionCell b)
 		{
-			return (a.GetPixelPosition() - b.GetPixelPosition()).sqrMagnitude;
+			return (a.GetPixelPosition() - b.GetPixelPosition()).magnitude;
 		}
 
 		public static Vector3[] neighborDirs = {

@@ -39,8 +39,11 @@ namespace BeastBreaker.Expedition
 			if (isVisible && !wasVisible && regionObject != null)
 				VoSingleton<RegionViewController>.I.reactionTree.Add(() => regionObject.OnBecomeVisible(region), "RegionCell: Object Visible", null);
 
-			lastVisibleObj = regionObject;
-			wasVisible = true;
+			if (isVisible)
+			{
+				lastVisibleObj = regionObject;
+				wasVisible = true;
+			}
 			onChangeVisibility?.Invoke();
 		}
 

@@ -24,7 +24,7 @@ namespace BeastBreaker.Expedition
 
 			foreach (GenerateObject genObj in objects)
 			{
-				int count = Random.Range(genObj.minCount, genObj.maxCount);
+				int count = Random.Range(genObj.minCount, genObj.maxCount + 1);
 				for (int i=0; i < count; i++)
 				{
 					RegionCell cell = VoHelp.PickRandom(region.allCells, c => genObj.objectPrefab.IsValidCell(c, region));
