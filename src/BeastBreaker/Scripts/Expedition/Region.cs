@@ -175,12 +175,12 @@ namespace BeastBreaker.Expedition
 			{
 				float min = float.MaxValue;
 				RegionCell current = null;
-				foreach (RegionCell intend in toVisit)
+				foreach (RegionCell candidate in toVisit)
 				{
-					if (cost[intend] < min)
+					if (cost[candidate] < min)
 					{
-						min = cost[intend];
-						current = intend;
+						min = cost[candidate];
+						current = candidate;
 					}
 				}
 
@@ -203,15 +203,15 @@ namespace BeastBreaker.Expedition
 					if (visited.Contains(neighbor))
 						continue;
 					
-					float cost2 = costSoFar[current] + 1;
+					float newCost = costSoFar[current] + 1;
 					if (!toVisit.Contains(neighbor))
 						toVisit.Add(neighbor);
-					else if (cost2 >= costSoFar[neighbor])
+					else if (newCost >= costSoFar[neighbor])
 						continue;
 
 					cameFrom[neighbor] = current;
-					costSoFar[neighbor] = cost2;
-					cost[neighbor] = cost2 + GetHeuristicEstimate(neighbor, end);
+					costSoFar[neighbor] = newCost;
+					cost[neighbor] = newCost + GetHeuristicEstimate(neighbor, end);
 				}
 			}
 

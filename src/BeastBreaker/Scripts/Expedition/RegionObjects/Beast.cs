@@ -135,8 +135,8 @@ namespace BeastBreaker.RegionObjects
         private void GetBuffed(Region region, int crystalIndex)
         {
             var stats = VoSingleton<RegionViewController>.I.beastStats;
-            RegionStats.BeastBuff crystal = region.stats.beastBuffs[crystalIndex];
-            switch (crystal.type)
+            RegionStats.BeastBuff buff = region.stats.beastBuffs[crystalIndex];
+            switch (buff.type)
             {
                 case RegionStats.BeastBuffType.Strength:
                     stats.strength.Gain(2);
@@ -162,7 +162,7 @@ namespace BeastBreaker.RegionObjects
                     break;
             }
 
-            crystal.wasActivated = true;
+            buff.wasActivated = true;
             region.stats.onUpdateBuffs?.Invoke();
         }
     }
