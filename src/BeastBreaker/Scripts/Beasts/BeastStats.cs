@@ -29,11 +29,6 @@ namespace BeastBreaker.Beasts
         public Type type;
         public BeastConditionType conditionType;
     }
-
-    /// <summary>The beast's definition; the Expedition only names it in its reactions.</summary>
-    public class BeastDefinition
-    {
-    }
 }
 
 namespace BeastBreaker.Beasts.Conditions

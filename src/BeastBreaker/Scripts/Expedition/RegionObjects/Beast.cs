@@ -43,7 +43,7 @@ namespace BeastBreaker.RegionObjects
                 
                 if (nextCell.coords == VoSingleton<RegionViewController>.I.avatarCoords)
                 {
-                    VoSingleton<RegionViewController>.I.reactionTree.Add(() => PromptFight(region, false), $"{nameof(BeastDefinition)}: Stepping on Avatar");
+                    VoSingleton<RegionViewController>.I.reactionTree.Add(() => PromptFight(region, false), $"{nameof(Beast)}: Stepping on Avatar");
                 }
 
                 VoSingleton<RegionViewController>.I.reactionTree.Add(() =>
@@ -65,9 +65,9 @@ namespace BeastBreaker.RegionObjects
                     if (region.GetCell(coords).isVisible) VoSingleton<WorldCamera>.I.shaker.Shake(stepShake);
                     
                     speedLeftThisTurn--;
-                    if (speedLeftThisTurn > 0) VoSingleton<RegionViewController>.I.reactionTree.Add(() => Move(region), 0.2f, $"{nameof(BeastDefinition)}: Move to crystal");
+                    if (speedLeftThisTurn > 0) VoSingleton<RegionViewController>.I.reactionTree.Add(() => Move(region), 0.2f, $"{nameof(Beast)}: Move to crystal");
                     return Promise.Resolved();
-                }, $"{nameof(BeastDefinition)}: Move to crystal");
+                }, $"{nameof(Beast)}: Move to crystal");
             }
             else
             {
@@ -77,7 +77,7 @@ namespace BeastBreaker.RegionObjects
                 
                 if (nextCell.coords == VoSingleton<RegionViewController>.I.avatarCoords)
                 {
-                    VoSingleton<RegionViewController>.I.reactionTree.Add(() => PromptFight(region, false), $"{nameof(BeastDefinition)}: Stepping on Avatar");
+                    VoSingleton<RegionViewController>.I.reactionTree.Add(() => PromptFight(region, false), $"{nameof(Beast)}: Stepping on Avatar");
                 }
                 
                 VoSingleton<RegionViewController>.I.reactionTree.Add(() =>
@@ -99,9 +99,9 @@ namespace BeastBreaker.RegionObjects
                     if (region.GetCell(coords).isVisible) VoSingleton<WorldCamera>.I.shaker.Shake(stepShake);
                     
                     speedLeftThisTurn--;
-                    if (speedLeftThisTurn > 0) VoSingleton<RegionViewController>.I.reactionTree.Add(() => Move(region), 0.2f, $"{nameof(BeastDefinition)}: Move to settlement");
+                    if (speedLeftThisTurn > 0) VoSingleton<RegionViewController>.I.reactionTree.Add(() => Move(region), 0.2f, $"{nameof(Beast)}: Move to settlement");
                     return Promise.Resolved();
-                }, $"{nameof(BeastDefinition)}: Move to settlement");
+                }, $"{nameof(Beast)}: Move to settlement");
             }
 
             return Promise.Resolved();
