@@ -33,10 +33,9 @@ namespace BeastBreaker.Expedition
         }
         public Vector3 CoordsToWorld(Vector3 coords)
         {
-            float multiplier = cellWidth;
             Vector2 result = new Vector2();
-            result += VoHelp2D.GetVector(120, coords.x * multiplier);
-            result += VoHelp2D.GetVector(60, coords.y * multiplier);
+            result += VoHelp2D.GetVector(120, coords.x * cellWidth);
+            result += VoHelp2D.GetVector(60, coords.y * cellWidth);
             return result;
         }
         public RegionCell GetCellAtPoint(Vector3 worldPos)

@@ -84,8 +84,7 @@ namespace BeastBreaker.RegionObjects
 
             choice.AddOption("Back", () => ShowBaseShop(region));
                     
-            var essencePromise = VoSingleton<RegionViewController>.I.choice.ResolveChoice(choice);
-            return essencePromise;
+            return VoSingleton<RegionViewController>.I.choice.ResolveChoice(choice);
         }
 
         private IPromise ShowItemShop(Region region)
