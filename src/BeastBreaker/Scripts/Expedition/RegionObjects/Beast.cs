@@ -1,4 +1,3 @@
-using BeastBreaker.Beasts;
 using BeastBreaker.Expedition;
 using RSG;
 using System;
