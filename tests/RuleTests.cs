@@ -111,6 +111,11 @@ public class RuleTests
         material.alwaysVisible = true;
         Cell(far).SetObject(material);
         Assert.False(view.fogOfWar.activeSelf);
+
+        Move(material, Next());
+        Cell(far).SetVisible(true);
+        Assert.True(material.gameObject.activeInHierarchy);
+        Assert.NotSame(view.objectView.transform, material.transform.parent);
     }
 
     [Fact]

@@ -8,7 +8,7 @@ namespace BeastBreaker.Expedition
 
 		public void SetObject(RegionObject obj)
 		{
-			if (regionObject != null)
+			if (regionObject != null && regionObject.transform.parent == transform)
 			{
 				regionObject.transform.SetParent(null);
 				regionObject.gameObject.SetActive(false);
